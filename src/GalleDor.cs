@@ -78,9 +78,9 @@ namespace MineLio
                        x => x.MatchCallvirt<CharacterBody>("get_armor"),
                        x => x.MatchLdloc(19)
                     );
-                // Only the ldloc 19 load is removed and replaced with the configured per-stack
-                // sprint armor. The stack count that loc 19 supplied is no longer read at this
-                // site.
+                // Step past ldloc 19, so the game's per-stack 30 is removed and replaced with the
+                // configured per-stack sprint armor. The stack count that loc 19 supplies is still
+                // read and multiplied by it.
                 c.Index += 4;
                 c.Remove();
                 c.Emit(OpCodes.Ldc_I4, RBSprint.Value);
