@@ -95,8 +95,6 @@ namespace MineLio
                     x => x.MatchConvR4(),
                     x => x.MatchLdcR4(4f) //vanilla healing per stack value
                     );
-                // A no-op: the cursor already stands on the first 4f, the base heal.
-                c.Index += 0;
                 c.Remove();
                 c.Emit(OpCodes.Ldc_R4, HScytheBase.Value); //now just fully override the first stack benefit value.
                 // After the emit, the cursor is past the new constant; advancing 2 skips ldloc 2
